@@ -1,0 +1,12 @@
+using Aliyun.OSS;
+using UnityEngine;
+
+/// <summary>
+/// UI信息
+/// </summary>
+public class UIInfo
+{
+     
+    
+
+}
