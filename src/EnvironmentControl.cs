@@ -5,7 +5,6 @@ using UnityEngine.Networking;
 
 using System.Collections;
 using DataInfo;
-using MUGUI;
 using System.Collections.Generic;
 
 using System.Linq;

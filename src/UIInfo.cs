@@ -1,4 +1,3 @@
-using Aliyun.OSS;
 using UnityEngine;
 
 /// <summary>

@@ -2,11 +2,8 @@ using UnityEngine;
 
 // 使用对应的UI名字空间
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
-using Aliyun.OSS;
-using Aliyun.OSS.Common;
 using UnityEngine.Networking;
  
  

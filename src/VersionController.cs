@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Aliyun.OSS;
-using Aliyun.OSS.Common;
 using System.IO;
 
 //解析

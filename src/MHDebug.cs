@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MHDebug
+{
+    public static void LogError(string _message)
+    {
+        Debug.LogError(_message);
+    }
+}
