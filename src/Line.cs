@@ -105,6 +105,8 @@ public class Line : MHGameObject {
 	public void drawDisLine(string _json)
 	{
 		Hashtable mLineTable = MHTool.jsonDecode (_json) as Hashtable;
+
+		drawLine (mLineTable, mPRESS_LINE_NAME, false, true);
 	}
 
 	public void drawVehicleTail(string _json)
