@@ -29,7 +29,7 @@ public class VersionController {
 
         if (File.Exists(_jsonText))
         {
-            mJson = MHTool.jsonDecode(_jsonText) as Hashtable;
+            mJson = MHTool.jsonDecode(getJson(_jsonText)) as Hashtable;
         }
 
         return mJson;
