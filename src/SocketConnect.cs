@@ -446,8 +446,11 @@ public class SocketConnect
             }
         }
 
-        //继续接受后面的数据
-        this.beginReceive(_clientSocketData);
+        //继续接受后面的数据（收到0字节是对方关闭了连接）
+        if (_receiveNum > 0)
+        {
+            this.beginReceive(_clientSocketData);
+        }
     }
 
     /// <summary>
