@@ -44,6 +44,7 @@ namespace UnityEngine
         internal static GameObject loadPrefab(JObject _json)
         {
             GameObject prefab = new GameObject((string)_json["name"]) { mIsAsset = true };
+            GameObject.mAll.Remove(prefab);
             if (_json["layer"] != null)
             {
                 prefab.layer = LayerMask.NameToLayer((string)_json["layer"]);
@@ -230,7 +231,7 @@ namespace UnityEngine.SceneManagement
 
         public GameObject[] GetRootGameObjects()
         {
-            return GameObject.mAll.Where(_object => !_object.mIsAsset && _object.transform.parent == null).ToArray();
+            return GameObject.mAll.Where(_object => _object.transform.parent == null).ToArray();
         }
     }
 

@@ -123,6 +123,7 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
+        // The objects of the scene, in the order they were made; a loaded asset is not among them.
         internal static List<GameObject> mAll = new List<GameObject>();
         internal List<Component> mComponents = new List<Component>();
         internal bool mActiveSelf = true;
@@ -413,7 +414,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 forward
