@@ -240,11 +240,6 @@ public class SocketConnect
             MHDebug.LogError("Socekt服务器开始建立连接异常：" + _e.ToString());
 
             this.mIfServerConnectFailEvent = true;
-
-            if (this.mIfAutoReLink)
-            {
-                this.beginAccept();
-            }
         }
     }
 

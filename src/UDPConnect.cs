@@ -54,13 +54,13 @@ public class UDPConnect
             {
                 this.mReceiveBytesQueue.Enqueue(_receiveBytes);
             }
+
+            this.mReceiveClient.BeginReceive(new AsyncCallback(this.receiveCallBack), null);                        //继续接收数据
         }
         catch (Exception _e)
         {
             MHDebug.LogError("UDP数据接收异常：" + _e.ToString());
         }
-
-        this.mReceiveClient.BeginReceive(new AsyncCallback(this.receiveCallBack), null);                        //继续接收数据
     }
 
     /// <summary>

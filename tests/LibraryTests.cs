@@ -33,9 +33,11 @@ public class LibraryTests
         List<byte[]> clientGot = new List<byte[]>();
         bool serverConnected = false;
         bool clientConnected = false;
-        SocketConnect server = new SocketConnect("127.0.0.1", 28090, (_server, _data, _bytes) => serverGot.Add(_bytes), SocketConnect.ConnectType.SERVER, false);
+        bool serverAcceptEnded = false;
+        SocketConnect server = new SocketConnect("127.0.0.1", 28090, (_server, _data, _bytes) => serverGot.Add(_bytes), SocketConnect.ConnectType.SERVER);
         SocketConnect client = new SocketConnect("127.0.0.1", 28090, (_server, _data, _bytes) => clientGot.Add(_bytes), SocketConnect.ConnectType.CLIENT, false);
         server.addServerConnectSuccessEvent((_server, _client) => serverConnected = true);
+        server.addServerConnectFailEvent(_server => serverAcceptEnded = true);
         client.addClientConnectSuccessEvent(_client => clientConnected = true);
         server.startConnect();
         client.startConnect();
@@ -50,6 +52,8 @@ public class LibraryTests
 
         client.closeConnect();
         server.closeConnect();
+        pump(() => serverAcceptEnded, server);
+        Thread.Sleep(1000);
         Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", 28090));
     }
 
@@ -94,6 +98,8 @@ public class LibraryTests
         Thread.Sleep(300);
         udp.listenerMessage();
         Assert.Equal(new[] { new byte[] { 7, 8 } }, got);
+        udp.closeConnect();
+        Thread.Sleep(100);
     }
 
     [Fact]
