@@ -433,18 +433,30 @@ public class SocketConnect
         {
             if (this.mConnectType == ConnectType.CLIENT)
             {
+                _clientSocketData.ifClientReceiveFailEvent = true;
+
                 MHDebug.LogError("Socekt客户端接受数据处理异常：" + _e.ToString());
             }
             else if (this.mConnectType == ConnectType.SERVER)
             {
+                _clientSocketData.ifServerReceiveFailEvent = true;
+
                 MHDebug.LogError("Socekt服务器接受数据处理异常：" + _e.ToString());
             }
         }
 
-        //继续接受后面的数据（收到0字节是对方关闭了连接）
+        //继续接受后面的数据（收到0字节是对方关闭了连接，按接受失败处理）
         if (_receiveNum > 0)
         {
             this.beginReceive(_clientSocketData);
+        }
+        else if (this.mConnectType == ConnectType.CLIENT)
+        {
+            _clientSocketData.ifClientReceiveFailEvent = true;
+        }
+        else if (this.mConnectType == ConnectType.SERVER)
+        {
+            _clientSocketData.ifServerReceiveFailEvent = true;
         }
     }
 
@@ -804,6 +816,8 @@ public class SocketConnect
 
                 MHDebug.LogError("Socekt服务器发送数据回调异常：" + _e.ToString());
             }
+
+            return;
         }
 
         if (this.mConnectType == ConnectType.CLIENT)

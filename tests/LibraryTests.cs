@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
@@ -34,10 +35,12 @@ public class LibraryTests
         bool serverConnected = false;
         bool clientConnected = false;
         bool serverAcceptEnded = false;
+        bool serverSawClose = false;
         SocketConnect server = new SocketConnect("127.0.0.1", 28090, (_server, _data, _bytes) => serverGot.Add(_bytes), SocketConnect.ConnectType.SERVER);
         SocketConnect client = new SocketConnect("127.0.0.1", 28090, (_server, _data, _bytes) => clientGot.Add(_bytes), SocketConnect.ConnectType.CLIENT, false);
         server.addServerConnectSuccessEvent((_server, _client) => serverConnected = true);
         server.addServerConnectFailEvent(_server => serverAcceptEnded = true);
+        server.addServerReceiveFailEvent((_server, _data) => serverSawClose = true);
         client.addClientConnectSuccessEvent(_client => clientConnected = true);
         server.startConnect();
         client.startConnect();
@@ -51,6 +54,7 @@ public class LibraryTests
         Assert.Equal(new byte[] { 4, 5 }, clientGot[0]);
 
         client.closeConnect();
+        pump(() => serverSawClose, server);
         server.closeConnect();
         pump(() => serverAcceptEnded, server);
         Thread.Sleep(1000);
@@ -58,7 +62,7 @@ public class LibraryTests
     }
 
     [Fact]
-    public void FramesArriveWholeWhenMergedOrSplitAndAResetIsAReceiveFailure()
+    public void FramesArriveWholeWhenMergedOrSplitAndAResetOrANegativeLengthIsAReceiveFailure()
     {
         List<byte[]> got = new List<byte[]>();
         bool receiveFailed = false;
@@ -84,7 +88,41 @@ public class LibraryTests
         peer.Client.LingerState = new LingerOption(true, 0);
         peer.Client.Close();
         pump(() => receiveFailed, server);
+
+        receiveFailed = false;
+        TcpClient corrupt = new TcpClient("127.0.0.1", 28091);
+        corrupt.GetStream().Write(new byte[] { 255, 255, 255, 255, 1 });
+        pump(() => receiveFailed, server);
         server.closeConnect();
+    }
+
+    [Fact]
+    public void AClientRelinksWhenTheServerClosesAndAFailedSendIsNoSuccess()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 28092);
+        listener.Start();
+        Socket linked = null;
+        bool sendFailed = false;
+        bool sendSucceeded = false;
+        SocketConnect client = new SocketConnect("127.0.0.1", 28092, (_server, _data, _bytes) => { }, SocketConnect.ConnectType.CLIENT);
+        client.addClientConnectSuccessEvent(_client => linked = _client);
+        client.addClientSendFailEvent(_data => sendFailed = true);
+        client.addClientSendSuccessEvent(_data => sendSucceeded = true);
+        client.startConnect();
+        pump(() => linked != null, client);
+        Socket accepted = listener.AcceptSocket();
+
+        linked.Shutdown(SocketShutdown.Send);
+        client.sendBytes(new byte[] { 1 });
+        pump(() => sendFailed, client);
+        Assert.False(sendSucceeded);
+
+        linked = null;
+        accepted.Close();
+        pump(() => linked != null, client);
+        listener.AcceptSocket().Close();
+        client.closeConnect();
+        listener.Stop();
     }
 
     [Fact]
