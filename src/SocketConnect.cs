@@ -2,6 +2,7 @@ using System.Collections;
 using System.Net;
 using System.Net.Sockets;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System;
 
 /// <summary>  
@@ -73,7 +74,7 @@ public class SocketConnect
     private bool mIfClientConnectFailEvent = false;
 
     //保存客户端信息
-    private Dictionary<string, SocketData> mClientSocketDataDic;
+    private ConcurrentDictionary<string, SocketData> mClientSocketDataDic;
 
     //保存需要发送的字节数组
     private Queue<byte[]> mSendBytesQueue;
@@ -109,7 +110,7 @@ public class SocketConnect
 
         this.mConnectType = _ConnectType;
 
-        this.mClientSocketDataDic = new Dictionary<string, SocketData>();
+        this.mClientSocketDataDic = new ConcurrentDictionary<string, SocketData>();
 
         this.mSendBytesQueue = new Queue<byte[]>();
 
@@ -533,7 +534,7 @@ public class SocketConnect
             return;
         }
 
-        this.mClientSocketDataDic.Add(_endPoint, _socketData);
+        this.mClientSocketDataDic.TryAdd(_endPoint, _socketData);
 
     }
 
@@ -704,7 +705,9 @@ public class SocketConnect
     {
         if (_socketData.receiveBytesQueue.Count > 0)
         {
-            byte[] _bytes = _socketData.receiveBytesQueue.Dequeue();
+            byte[] _bytes;
+
+            _socketData.receiveBytesQueue.TryDequeue(out _bytes);
 
             if (this.mReceiveEvent != null)
             {
@@ -861,7 +864,7 @@ public class SocketConnect
 
         if (this.mClientSocketDataDic.ContainsKey(_endPoint))
         {
-            this.mClientSocketDataDic.Remove(_endPoint);
+            this.mClientSocketDataDic.TryRemove(_endPoint, out _);
         }
 
         closeConnect(_socketData.currentSocket);

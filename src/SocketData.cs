@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Net.Sockets;
 using UnityEngine;
 using System.Text;
@@ -163,9 +164,9 @@ public class SocketData {
 		}
 	}
 		
-	private Queue<byte[]> mReceiveBytesQueue = new Queue<byte[]>();
+	private ConcurrentQueue<byte[]> mReceiveBytesQueue = new ConcurrentQueue<byte[]>();
 
-	public Queue<byte[]> receiveBytesQueue
+	public ConcurrentQueue<byte[]> receiveBytesQueue
 	{
 		get
 		{

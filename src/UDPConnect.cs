@@ -2,10 +2,11 @@ using System.Net.Sockets;
 using System.Net;
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 public class UDPConnect
 {
-    private Queue<byte[]> mReceiveBytesQueue = new Queue<byte[]>();
+    private ConcurrentQueue<byte[]> mReceiveBytesQueue = new ConcurrentQueue<byte[]>();
 
     private UdpClient mReceiveClient;
 
@@ -78,7 +79,9 @@ public class UDPConnect
     {
         if (this.mReceiveBytesQueue.Count > 0)
         {
-            byte[] _bytes = this.mReceiveBytesQueue.Dequeue();
+            byte[] _bytes;
+
+            this.mReceiveBytesQueue.TryDequeue(out _bytes);
 
             if (this.mReceiveEvent != null)
             {
