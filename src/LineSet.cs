@@ -31,6 +31,7 @@ public class LineSet : MHGameObject {
 				mGetMaterial.color = LineController.getInstance.GetColorText (mCurrentColor);
 			}
 			if (mSetTwinkle) {
+				StopCoroutine ("setTwinkle");
 				StartCoroutine ("setTwinkle");
 			} else {
 				StopCoroutine ("setTwinkle");

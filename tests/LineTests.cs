@@ -95,6 +95,9 @@ public class LineTests
         Assert.False(renderer.enabled);
         Program.runFrames(1f);
         Assert.True(renderer.enabled);
+        marker.setLineAttribute(1, 1, (int)MHLineColor.BLUE);
+        Program.runFrames(0.7f);
+        Assert.True(renderer.enabled);
 
         marker.setLineAttribute(0, 0, 0);
         Program.runFrames(1.1f);
