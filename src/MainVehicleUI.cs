@@ -156,10 +156,18 @@ public class MainVehicleUI : MHGameObject
         {
             mScreeWidthRatio = tempWide / mHSJ_WIDE_RATIO;
         }
+        else if (tempWide <= mHSJ_WIDE_RATIO)
+        {
+            mScreeWidthRatio = 1;
+        }
 
         if (tempHigh <= 1 && tempHigh > mHSJ_HIGH_RATIO)
         {
             mScreeHeightRatio = tempHigh / mHSJ_HIGH_RATIO;
+        }
+        else if (tempHigh <= mHSJ_HIGH_RATIO)
+        {
+            mScreeHeightRatio = 1;
         }
 
         switch (tempPos)

@@ -108,6 +108,9 @@ public class CameraTests
         Assert.False(ui.mIsLeftBig);
         Assert.Equal(1, ui.mLeftMirror.localScale.x);
         Assert.True(ui.mRightMirror.gameObject.activeSelf);
+
+        Program.runLine("MainVehicleUI setVehicleUI L,0.2,0.2");
+        Assert.Equal(1, ui.mLeftMirror.localScale.x);
     }
 
     // Records what a camera's render sees, after the components before it on the camera.
