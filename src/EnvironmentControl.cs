@@ -116,7 +116,7 @@ public class EnvironmentControl : MHGameObject
 
                 MHDebug.LogError("场景编号数量：" + mEnvironmentBianHao.Count + "车辆标识编号数量：" + VehicleContol.getInstance.mMainCar.mVehicleBianHao.Count);
 
-                RobotTrainerControl.getInstance.mBianHao = mEnvironmentBianHao.Union(VehicleContol.getInstance.mMainCar.mVehicleBianHao).ToDictionary(kv=>kv.Key,kv=>kv.Value);
+                RobotTrainerControl.getInstance.mBianHao = mEnvironmentBianHao.Union(VehicleContol.getInstance.mMainCar.mVehicleBianHao).GroupBy(kv=>kv.Key).ToDictionary(g=>g.Key,g=>g.First().Value);
             });
         });
     }

@@ -73,7 +73,11 @@ public class RobotTests
     {
         Sim.restart();
         Sim.loadRobot("DaoCheRuKu");
+        MainVehicle car = VehicleContol.getInstance.mMainCar;
+        new GameObject("2-1").transform.SetParent(car.getTransform);
+        car.start();
         Sim.loadRobot("DAOCHERUKU");
+        Assert.Equal(new[] { "1-1", "2-1", "2-2" }, RobotTrainerControl.getInstance.mBianHao.Keys.OrderBy(_key => _key));
         Assert.Contains("重复加载车辆：car", Sim.log());
         Assert.Contains("重复加载场景：daocheruku", Sim.log());
         Assert.Single(VehicleContol.getInstance.getGameObject.GetComponentsInChildren<MainVehicle>(true));
