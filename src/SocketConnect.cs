@@ -356,7 +356,7 @@ public class SocketConnect
     {
         try
         {
-            _socketData.currentSocket.BeginReceive(_socketData.receiveBytes, 0, 30003, SocketFlags.None, new AsyncCallback(this.receiveCallBack), _socketData);
+            _socketData.currentSocket.BeginReceive(_socketData.receiveBytes, 0, SocketData.mMAX_RECEIVE_BYTES_SIZE, SocketFlags.None, new AsyncCallback(this.receiveCallBack), _socketData);
         }
         catch (Exception _e)
         {
