@@ -80,7 +80,7 @@ public class LineDis : MHGameObject {
 			mLine_Image.localRotation = Quaternion.Euler (0f, 0f, LineUI.GetVector2Angle (MainUI.getInstance.mLineUI.GetUIVector2 (mCurrentStartVec), MainUI.getInstance.mLineUI.GetUIVector2 (mCurrentEndVec)));
 			mLine_Image.sizeDelta = new Vector3 (LineUI.GetVector2Dis (MainUI.getInstance.mLineUI.GetUIVector2 (mCurrentStartVec), MainUI.getInstance.mLineUI.GetUIVector2 (mCurrentEndVec)), mLine_Image_SizeData.y);
 			
-			mText.text = Mathf.Round ((float)System.Math.Round((double)LineUI.GetVector3Dis (mCurrentStartVec, mCurrentEndVec),3) * 100f) + "cm";
+			mText.text = Mathf.Round ((float)System.Math.Round(LineUI.GetVector3Dis (mCurrentStartVec, mCurrentEndVec),3) * 100f) + "cm";
 
 			mText.color = mCurrentColor;
 		} else {
